@@ -4,7 +4,6 @@ namespace Welririx.Billing
 using System;
 using Welririx.UI.Web.Controls;
 using System.Web.UI.WebControls;
-using Welririx.Module.Common.Resource;
 
 public class BankruptcyInfoViewerCommentPage : System.Web.UI.UserControl
 {

@@ -1,7 +1,6 @@
 using System;
 using Welririx.UI.Web.Controls;
 using System.Web.UI.WebControls;
-using Welririx.Module.Common.Resource;
 
 namespace Welririx.Billing
 {

@@ -10,9 +10,6 @@ using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Core.Business;
-using Welririx.Core.SearchSpec;
-using Welririx.Core.XMLBusinessLib45;
-using Welririx.Resources;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
@@ -365,7 +362,7 @@ namespace Welririx.Billing
         if (result.IsSuccess)
         {
           ctrls.SetParent("ttRemainingBalance");
-          result += refreshBankruptcy.Account.GetLineItemPendingStatesBankruptcyBalance((int)refreshBankruptcy.BankruptcyKey, ref decBalance);
+          result += refreshBankruptcy.Account.GetLineItemPendingStatesBankruptcyBalance((int)refreshBankruptcy.BankruptcyKey, out decBalance);
           if (result.IsSuccess)
           {
             string strRemainingBalance = "Remaining balance " + decBalance.ToString("C");
