@@ -11,9 +11,12 @@ namespace Welririx.Billing
 	/// </summary>
 	internal static class BillingDatabase
 	{
+		// Read once: under Mono, System.Web's pages take over the configuration system of an AppDomain other than the first.
+		private static readonly string m_ConnectionString = ConfigurationManager.ConnectionStrings["Billing"].ConnectionString;
+
 		internal static NpgsqlConnection Open()
 		{
-			NpgsqlConnection connection = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["Billing"].ConnectionString);
+			NpgsqlConnection connection = new NpgsqlConnection(m_ConnectionString);
 			connection.Open();
 			return connection;
 		}
