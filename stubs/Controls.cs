@@ -64,7 +64,7 @@ namespace Welririx.UI.Web.Controls
 
 		public void Show(object value)
 		{
-			Text = value is DateTime ? ((DateTime)value == NullDefault.DateTimeDefault ? "" : ((DateTime)value).ToShortDateString()) : Convert.ToString(value);
+			Text = NullDefault.DateTimeDefault.Equals(value) ? "" : Views.Format(value);
 			if (FormatType == TextFormats.Uppercase)
 			{
 				Text = Text.ToUpper();
