@@ -23,7 +23,7 @@ namespace Welririx.Core
 
 		public Result(object source, long code, ResultSeverity severity, string message)
 		{
-			m_Messages.Add(string.Format("{0} ({1} {2}): {3}", source is string ? source : source.GetType().Name, severity, code, message));
+			m_Messages.Add(string.Format("{0} ({1} {2}): {3}", source.GetType().Name, severity, code, message));
 			m_Severities.Add(severity);
 		}
 
