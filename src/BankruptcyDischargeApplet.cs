@@ -193,6 +193,11 @@ namespace Welririx.Billing
 						result += DisplayMessage("InvalidAdjustmentReason");
 					}
 				}			
+				else
+				{
+					bIsValid = false;
+					result += DisplayMessage("InvalidAdjustmentReason");
+				}
 				
 				
 				decimal bankruptcyBalance = Converter.ConvertToDecimal(GetControlValue("ebBankrupptcyBalance"));
@@ -259,7 +264,8 @@ namespace Welririx.Billing
 								{
 									objBankruptcy.DischargedDebt = objBankruptcy.DischargedDebt +
 										bankruptcyDischarge.DischargedAmount;
-									objBankruptcy.BankruptcyStatus = BankruptcyStatus.DischargeComplete;
+									objBankruptcy.BankruptcyStatus = bankruptcyBalance - bankruptcyDischarge.DischargedAmount > 0 ?
+										BankruptcyStatus.Discharged : BankruptcyStatus.DischargeComplete;
 									result += objBankruptcy.Update();
 								}
 							}

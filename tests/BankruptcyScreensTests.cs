@@ -285,6 +285,7 @@ namespace Welririx.Billing.Tests
 			Assert.Contains("Last discharged on " + m_Today + " for " + Money(200) + " with a total discharged amount of " + Money(200), viewer);
 			Assert.Contains("Remaining balance " + Money(300), viewer);
 			Assert.Contains(Money(200) + " | Terry Tester", Do(b => b.Tab("swpDischarge")));
+			Assert.Equal("Discharged", Sql("select status from bankruptcy where bankruptcy_key = $1", int.Parse(key)));
 
 			string all = NewBankruptcy("Granted", 500, 500);
 			Open(all);
