@@ -90,12 +90,12 @@ namespace Welririx.Billing
 					}
 					else
 					{
-						result += new Result(this, 1, ResultSeverity.Error, "Object failed to load in InitView.");
+						result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
 					}
 				}
 				else
 				{
-					result += new Result(this, 1, ResultSeverity.Error, "Object failed to load in InitView.");
+					result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
 				}
 			}
 			else
@@ -174,10 +174,8 @@ namespace Welririx.Billing
 		{
 			bool bIsValid = true;
 			Result result = Result.Success;
-			Welririx.Core.Business.IComponent component = ServerApplication.NewComponent(
-				"Welririx.Billing.BankruptcySetup",CurrentUser.UserInfo);
-			
-			IBankruptcySetup bankruptcySetup = component as IBankruptcySetup;
+			IBankruptcySetup bankruptcySetup = ServerApplication.NewComponent(
+				"Welririx.Billing.BankruptcySetup",CurrentUser.UserInfo) as IBankruptcySetup;
 			
 			if (bankruptcyDischarge != null)
 			{

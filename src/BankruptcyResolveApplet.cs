@@ -83,7 +83,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Object failed to load in InitView.");
+				result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
 			}
 
 			return result;
@@ -110,7 +110,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, 1, ResultSeverity.Error, "Object failed to load in InitView.");
+				result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
 			}
 			return result;
 			
@@ -157,18 +157,18 @@ namespace Welririx.Billing
 			result += base.InitialLoad();
 
 			
-			GroupArea gaBanruptcy = (GroupArea)FindControl("gaResolveBankruptcy");
+			GroupArea gaBankruptcy = (GroupArea)FindControl("gaResolveBankruptcy");
 			BankruptcyStatus eCancelDeny = (BankruptcyStatus) this.GetStateValue(m_CancelDeny);
 			
 			string sMessage = "Resolve";
 			
 			
-			if (gaBanruptcy != null)
+			if (gaBankruptcy != null)
 			{
 				if(eCancelDeny == BankruptcyStatus.Denied)
 					sMessage = "Cancel";
 				
-				gaBanruptcy.Title = sMessage + " bankruptcy";
+				gaBankruptcy.Title = sMessage + " bankruptcy";
 			}
 			else
 			{

@@ -78,7 +78,7 @@ namespace Welririx.Billing
         }
         else
         {
-          result += new Result(this, (long)ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
+          result += new Result(this, ResultCodesApplet.FAILEDOperation, ResultSeverity.Error, "Object failed to load in InitView.");
         }
       }
       return result;
@@ -135,8 +135,6 @@ namespace Welririx.Billing
       Result result = Result.Success;
 
       result = FillTab(this.VContext.SourceID, (string)keys[0], this.PagePath + "/BankruptcyInforViewerDetailPage.ascx");
-
-      IBankruptcy theBankruptcy = CompList.GetByID(m_Bankruptcy) as IBankruptcy;
 
       if (result.IsSuccess)
       {
@@ -267,7 +265,6 @@ namespace Welririx.Billing
 
       if (ValidatePageControls())
       {
-        IBankruptcy theBankruptcy = CompList.GetByID(m_Bankruptcy) as IBankruptcy;
         result += base.DefaultUpdateRule();
       }
 
@@ -284,7 +281,7 @@ namespace Welririx.Billing
         IBankruptcy theBankruptcy = (IBankruptcy)CompList.GetByID(m_Bankruptcy);
         result += theBankruptcy.LoadByKey();
       
-        BankruptcyStatus theStatus = (BankruptcyStatus)System.Enum.Parse(BankruptcyStatus.None.GetType(), keys[0].ToString());
+        BankruptcyStatus theStatus = (BankruptcyStatus)System.Enum.Parse(typeof(BankruptcyStatus), keys[0].ToString());
 
         if (theStatus == BankruptcyStatus.Canceled || 
             theStatus == BankruptcyStatus.Denied || 
@@ -354,15 +351,14 @@ namespace Welririx.Billing
 
       //RemainingBalance
       ctrls.SetParent("gaBankruptcyInfo");
-      IBankruptcy refreshBankruptcy = CompList.GetByID(m_Bankruptcy) as IBankruptcy;
-      if (refreshBankruptcy.Resolution.IsNullRec && refreshBankruptcy.BankruptcyStatus != BankruptcyStatus.Petitioned)
+      if (theBankruptcy.Resolution.IsNullRec && theBankruptcy.BankruptcyStatus != BankruptcyStatus.Petitioned)
       {
         result += ctrls.AddTextTemplate("ttRemainingBalance", "{0}", 600, true /* no colon */);
         decimal decBalance = 0;
         if (result.IsSuccess)
         {
           ctrls.SetParent("ttRemainingBalance");
-          result += refreshBankruptcy.Account.GetLineItemPendingStatesBankruptcyBalance((int)refreshBankruptcy.BankruptcyKey, out decBalance);
+          result += theBankruptcy.Account.GetLineItemPendingStatesBankruptcyBalance(theBankruptcy.BankruptcyKey, out decBalance);
           if (result.IsSuccess)
           {
             string strRemainingBalance = "Remaining balance " + decBalance.ToString("C");
@@ -382,10 +378,10 @@ namespace Welririx.Billing
           decimal totalDischargedDebt = 0;
           foreach (IBankruptcyDischarge bankruptcyDischarge in theDischargeCollection)
           {
-            totalDischargedDebt = totalDischargedDebt += bankruptcyDischarge.DischargedAmount;
+            totalDischargedDebt += bankruptcyDischarge.DischargedAmount;
           }
           ctrls.SetParent("ttLastDischarge");
-          string strLastDischarge = "Last discharged on " + ((IBankruptcyDischarge)theDischargeCollection[0]).DischargedDateTime.ToShortDateString() + " for " + ((IBankruptcyDischarge)theDischargeCollection[0]).DischargedAmount.ToString("C") + " with a total discharged amount of " + totalDischargedDebt.ToString("C");
+          string strLastDischarge = "Last discharged on " + theDischargeCollection[0].DischargedDateTime.ToShortDateString() + " for " + theDischargeCollection[0].DischargedAmount.ToString("C") + " with a total discharged amount of " + totalDischargedDebt.ToString("C");
           result += ctrls.AddLabel("lblLastDischarge", strLastDischarge, string.Empty, true);
         }
       }
@@ -545,7 +541,7 @@ namespace Welririx.Billing
             {
               decimal thePrincipal = bill.Principal + bill.PRAdjustment + bill.PRPayment;
               decimal thePenalty = bill.Penalty + bill.PEAdjustment + bill.PEPayment;
-              decimal theTotalUnpaidAmount = Convert.ToDecimal(Math.Round(bill.CurrentUnpaidAmount(false), 2 /* for Rounding */));
+              decimal theTotalUnpaidAmount = Math.Round(bill.CurrentUnpaidAmount(false), 2 /* for Rounding */);
               decimal theOthers = theTotalUnpaidAmount - thePrincipal - thePenalty;
 
               billDetailTable.Rows.Add(bill.BillKey,
@@ -558,7 +554,7 @@ namespace Welririx.Billing
                                      thePrincipal,
                                      thePenalty,
                                      theOthers,
-                                     Convert.ToDecimal(Math.Round(theTotalUnpaidAmount, 2)) //round to 2 decimal points
+                                     Math.Round(theTotalUnpaidAmount, 2) //round to 2 decimal points
                                      );
             }
           }
