@@ -8,7 +8,7 @@ namespace Welririx.Billing.Tests
 	using Xunit;
 
 	/// <summary>
-	/// The jobs of the bankruptcy screens, run as the example host runs them, against the test database.
+	/// The bankruptcy screens, run as the example host runs them, against the test database.
 	/// </summary>
 	public class BankruptcyScreensTests
 	{
@@ -86,7 +86,7 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
-		#region Open (job 1)
+		#region Open
 		[Fact]
 		public void OpenShowsStatusAmountsAndTheLinksTheStatusAllows()
 		{
@@ -137,7 +137,7 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
-		#region Tabs (jobs 2, 3, 4)
+		#region Tabs
 		[Fact]
 		public void BillsTabListsTheUnpaidBillsPendingBankruptcy()
 		{
@@ -177,7 +177,7 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
-		#region Grant and edit (jobs 5, 10)
+		#region Grant and edit
 		[Fact]
 		public void GrantMakesThePetitionGrantedToday()
 		{
@@ -219,7 +219,7 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
-		#region Resolve dialog (jobs 6, 7, 8)
+		#region Resolve dialog
 		[Fact]
 		public void DenyResolvesThePetitionAndLiftsThePendingBills()
 		{
@@ -273,7 +273,7 @@ namespace Welririx.Billing.Tests
 		}
 		#endregion
 
-		#region Discharge dialog (job 9)
+		#region Discharge dialog
 		[Fact]
 		public void DischargeRecordsTheDebtAndResolvesOnceAllIsDischarged()
 		{
